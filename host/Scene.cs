@@ -131,7 +131,7 @@ public class Scene
 
         pool.pools = new List<PoolManager.Pool>
         {
-            new PoolManager.Pool { name = "Ninja", prefab = ninjaPrefab, size = 27, keepPopulation = true, respawnDelay = 2f },
+            new PoolManager.Pool { name = "Ninja", prefab = ninjaPrefab, size = 27, keepPopulation = true, respawnDelay = 1f },
             new PoolManager.Pool { name = "Piece", prefab = piecePrefab, size = 150 },
             new PoolManager.Pool { name = "LittleGreenPiece", prefab = littleSlime, size = 15, keepPopulation = true, respawnDelay = 5f },
             new PoolManager.Pool { name = "BigGreenPiece", prefab = bigSlime, size = 5, keepPopulation = true, respawnDelay = 5f },

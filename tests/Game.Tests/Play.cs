@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A start of the game on its own data folder, driven with the host's commands.</summary>
+public sealed class Play : IDisposable
+{
+    public readonly string DataPath;
+    public readonly List<string> Lines = new List<string>();
+    public Host Host;
+
+    public Play(string dataPath = null, int seed = 1)
+    {
+        DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "arena-test-" + Guid.NewGuid().ToString("N"));
+        Host = new Host(DataPath, seed, Lines.Add);
+    }
+
+    public GameManager Game { get { return Host.Scene.Game; } }
+    public Ninja Player { get { return Game.player; } }
+    public SaveState Save { get { return SaveManager.Instance.state; } }
+
+    public Play Do(params string[] commands)
+    {
+        foreach (string c in commands) Host.Run(c);
+        return this;
+    }
+
+    /// <summary>A new start of the app on the same data folder.</summary>
+    public Play Restart(int seed = 1)
+    {
+        Lines.Clear();
+        Host = new Host(DataPath, seed, Lines.Add);
+        return this;
+    }
+
+    /// <summary>Past the first tutorial and into a run.</summary>
+    public Play StartRun()
+    {
+        PlayerPrefs.SetInt("TutorialSeen", 1);
+        return Do("click GameManager.ClickedPlayButton");
+    }
+
+    public bool Said(string text) { return Lines.Any(l => l.Contains(text)); }
+
+    /// <summary>Puts a rival right in front of the player, inside the sword's reach.</summary>
+    public Ninja RivalInReach()
+    {
+        Ninja rival = Game.ninjas.First(n => n != Player && n.gameObject.activeSelf && !n.isDead);
+        rival.transform.position = Player.transform.position + new Vector3(1.6f, 0.3f, 0);
+        Player.pController.lastDirection = Vector2.right;
+        return rival;
+    }
+
+    public void Dispose()
+    {
+        Engine.Step();
+        try { Directory.Delete(DataPath, true); } catch (IOException) { }
+    }
+}
