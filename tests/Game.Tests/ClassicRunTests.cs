@@ -28,5 +28,30 @@ public class ClassicRunTests
         Assert.Equal(1, play.Game.playerKillCount);
         Assert.True(play.Game.playerScore > 0);
         Assert.True(play.Player.swordSize > play.Game.minSwordSize);
+
+        play.Do("wait 3");
+        play.RivalStrikes();
+        play.Do("wait 0.5");
+        Assert.True(play.Player.isDead);
+        Assert.True(play.Game.gameOverText.activeSelf);
+        play.Do("wait 3");
+        Assert.True(play.Game.deadScene.activeSelf);
+        Assert.False(play.Player.gameObject.activeSelf);
+        int score = play.Game.playerScore;
+        Assert.Equal(1, play.Save.lastKill);
+        Assert.Equal(score, play.Save.lastScore);
+        Assert.Equal(score, play.Save.bestScoreClassic);
+        Assert.True(play.Save.lastSurviveTime >= 5);
+        Assert.Equal(score.ToString(), play.Game.lastPlayerScoreTextClassic.text);
+
+        play.Restart();
+        play.Do("wait 1");
+        Assert.True(play.Game.deadScene.activeSelf);
+        Assert.Equal("Neo", play.Game.deadSceneInputField.text);
+        Assert.Equal(score.ToString(), play.Game.bestPlayerScoreTextClassic.text);
+
+        play.Do("name ", "click GameManager.startGame");
+        Assert.True(play.Player.gameObject.activeSelf);
+        Assert.Equal("goons.io", play.Player.ninjaName);
     }
 }

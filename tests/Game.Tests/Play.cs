@@ -62,3 +62,17 @@ public sealed class Play : IDisposable
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }
 }
+
+public static class PlayExtensions
+{
+    /// <summary>A rival next to the player swings at it.</summary>
+    public static Ninja RivalStrikes(this Play play)
+    {
+        Ninja rival = play.Game.ninjas.First(n => n != play.Player && n.gameObject.activeSelf && !n.isDead);
+        rival.transform.position = play.Player.transform.position + new Vector3(1.6f, 0.3f, 0);
+        rival.body.rotation = Quaternion.Euler(0, 0, 270);
+        rival.GetComponent<Brain>().enabled = false;
+        rival.swingSword();
+        return rival;
+    }
+}
