@@ -48,12 +48,27 @@ public sealed class Play : IDisposable
     public bool Said(string text) { return Lines.Any(l => l.Contains(text)); }
 
     /// <summary>Puts a rival right in front of the player, inside the sword's reach.</summary>
-    public Ninja RivalInReach()
+    public Ninja RivalInReach(float x = 1.6f, float y = 0.3f, Ninja except = null)
     {
-        Ninja rival = Game.ninjas.First(n => n != Player && n.gameObject.activeSelf && !n.isDead);
-        rival.transform.position = Player.transform.position + new Vector3(1.6f, 0.3f, 0);
+        Ninja rival = Game.ninjas.First(n => n != Player && n != except && n.gameObject.activeSelf && !n.isDead);
+        Hold(rival);
+        rival.transform.position = Player.transform.position + new Vector3(x, y, 0);
         Player.pController.lastDirection = Vector2.right;
         return rival;
+    }
+
+    /// <summary>Every rival stands still and far from the player.</summary>
+    public void Calm()
+    {
+        foreach (Ninja rival in Game.ninjas)
+            if (rival != Player) { Hold(rival); rival.transform.position = new Vector3(-40, -40, 1); }
+    }
+
+    /// <summary>Stops a rival's own moves.</summary>
+    public static void Hold(Ninja rival)
+    {
+        rival.GetComponent<Brain>().enabled = false;
+        rival.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
     }
 
     public void Dispose()
@@ -69,9 +84,9 @@ public static class PlayExtensions
     public static Ninja RivalStrikes(this Play play)
     {
         Ninja rival = play.Game.ninjas.First(n => n != play.Player && n.gameObject.activeSelf && !n.isDead);
+        Play.Hold(rival);
         rival.transform.position = play.Player.transform.position + new Vector3(1.6f, 0.3f, 0);
         rival.body.rotation = Quaternion.Euler(0, 0, 270);
-        rival.GetComponent<Brain>().enabled = false;
         rival.swingSword();
         return rival;
     }
