@@ -356,6 +356,7 @@ public class Scene
         n.bonusScoreText = Child(root.transform, "BonusScore").AddComponent<TextMesh>();
         n.flagText = Child(root.transform, "FlagText").AddComponent<TextMesh>();
         n.flagText.text = "Flag lost!";
+        n.flagText.gameObject.SetActive(false);
         n.bonusPercentageText = Child(root.transform, "BonusPercentage").AddComponent<TextMesh>();
         n.dieEffectSprite = Child(root.transform, "DieEffect").AddComponent<SpriteRenderer>();
         n.blinkHeads = Child(root.transform, "BlinkHeads");

@@ -1584,19 +1584,19 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The old carrier is read before the field changes, so the flag text plays only when the
-    /// player loses the flag. ninjaWithFlag is not updated here.
+    /// The old carrier is read before CaptureFlag makes the killer the carrier, so the flag text
+    /// plays only when the player loses the flag.
     /// </summary>
     public void ChangeNinjaWithFlag(Ninja ninja)
     {
         ninjaWithFlag.LoseFlag();
-        ninja.CaptureFlag();
         playerController.SetEnemyTarget(ninja.transform);
 
         if(ninjaWithFlag == player)
         {
             StartCoroutine(player.FlagTextAnim());
         }
+        ninja.CaptureFlag();
     }
 
     public Color getRandomColor() {
@@ -3980,11 +3980,10 @@ public class GameManager : MonoBehaviour {
 
         teamModeTotalScore = team1TotalScore + team2TotalScore;
 
-        // If both team totals are 0, this divides 0 by 0 and gives NaN. Mathf.RoundToInt then
-        // turns that into an undefined int, so the bars and percentages show nonsense until
-        // someone scores. Example: totals 30 and 70 give 30% and 70%.
-        team1Percentage = Mathf.RoundToInt(((float)team1TotalScore / (float)teamModeTotalScore) * 100f);
-        team2Percentage = Mathf.RoundToInt(((float)team2TotalScore / (float)teamModeTotalScore) * 100f);
+        // While neither team has scored, both percentages are 0. Example: totals 30 and 70 give
+        // 30% and 70%.
+        team1Percentage = teamModeTotalScore == 0 ? 0 : Mathf.RoundToInt(((float)team1TotalScore / (float)teamModeTotalScore) * 100f);
+        team2Percentage = teamModeTotalScore == 0 ? 0 : Mathf.RoundToInt(((float)team2TotalScore / (float)teamModeTotalScore) * 100f);
     }
 
     private void SetTeamModeBars()

@@ -47,6 +47,7 @@ public class ArenaLifeTests
     {
         using Play play = Running();
         LittleGreenPiece slime = play.Game.greenPieces.Select(g => g.GetComponent<LittleGreenPiece>()).First(s => s != null && s.gameObject.activeSelf);
+        foreach (GameObject other in play.Game.greenPieces) other.SetActive(other == slime.gameObject);
         slime.transform.position = play.Player.transform.position;
         play.Do("wait 0.05");
         Assert.Equal(play.Game.initialMoveSpeed / 2, play.Player.movementSpeed);

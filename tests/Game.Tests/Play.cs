@@ -57,11 +57,16 @@ public sealed class Play : IDisposable
         return rival;
     }
 
-    /// <summary>Every rival stands still and far from the player.</summary>
+    /// <summary>Every rival stands still, apart from the others, and far from the player.</summary>
     public void Calm()
     {
-        foreach (Ninja rival in Game.ninjas)
-            if (rival != Player) { Hold(rival); rival.transform.position = new Vector3(-40, -40, 1); }
+        Player.transform.position = new Vector3(0, 20, 1);
+        for (int i = 0; i < Game.ninjas.Count; i++)
+        {
+            if (Game.ninjas[i] == Player) continue;
+            Hold(Game.ninjas[i]);
+            Game.ninjas[i].transform.position = new Vector3(-40 + (i % 9) * 10, -40 + (i / 9) * 10, 1);
+        }
     }
 
     /// <summary>Stops a rival's own moves.</summary>
