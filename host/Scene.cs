@@ -301,7 +301,7 @@ public class Scene
             case "mummy": t.teamKillCount = 3; break;
             case "witch": t.isTwoKillSkin = true; break;
             case "ginger": t.isThreeKillSkin = true; break;
-            case "santa": t.adWatchCount = 3; break;
+            case "santa": t.isWatchAdSkin = true; t.adWatchCount = 3; break;
             case "moose": t.isLikeFacebookSkin = true; break;
             case "devil": t.isFollowTwitterSkin = true; break;
             case "native": t.isYoutubeSkin = true; break;
