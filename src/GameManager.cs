@@ -2471,7 +2471,10 @@ public class GameManager : MonoBehaviour {
 		
 		tutorialScene.SetActive(true);
 		tutorialScene2.SetActive(true);
+        tutorialTextRoutine = StartCoroutine(setTutorialScene());
     }
+
+    private Coroutine tutorialTextRoutine;
 
 	private IEnumerator setTutorialScene()
     {
@@ -2495,6 +2498,7 @@ public class GameManager : MonoBehaviour {
 
         tutorialScene.SetActive(false);
 		tutorialScene2.SetActive(false);
+        StopCoroutine(tutorialTextRoutine);
 
         tutorialPlayer.Stop();
         
