@@ -10,7 +10,7 @@ public class NotificationHandler : MonoBehaviour
 	{	
 		extraMessage = null;
 		// Notifications that arrive while the app is in front are not shown to the user.
-		OneSignal.StartInit("YOUR_ONESIGNAL_APP_ID","YOUR_GOOGLE_PROJECT_NUMBER").InFocusDisplaying(OneSignal.OSInFocusDisplayOption.None).EndInit();		
+		OneSignal.StartInit("YOUR_ONESIGNAL_APP_ID","YOUR_GOOGLE_PROJECT_NUMBER").InFocusDisplaying(OneSignal.OSInFocusDisplayOption.None).HandleNotificationReceived(HandleNotificationReceived).HandleNotificationOpened(HandleNotificationOpened).EndInit();		
 	}
 
 	static void HandleNotificationReceived(OSNotification notification)
