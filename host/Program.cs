@@ -168,6 +168,9 @@ public class Host
         foreach (Transform row in board)
             rows.Add(row.GetChild(2).GetChild(0).GetComponent<Text>().text + " " + row.GetChild(1).GetComponent<Text>().text);
         sb.AppendLine("leaderboard: " + string.Join(" | ", rows));
+        List<Ninja> rivals = gm.ninjas.Where(n => n != p && n.gameObject.activeSelf).ToList();
+        sb.AppendLine("rivals in play: " + rivals.Count + ", " + rivals.Select(n => n.ninjaName).Distinct().Count() + " names: "
+            + string.Join(", ", rivals.Select(n => n.ninjaName + " " + n.score + " at " + (Vector2)n.transform.position)));
         if (gm.gameMode == GameManager.GameMode.TEAM)
             sb.AppendLine("teams: " + gm.team1Name.text + " " + gm.team1PercentageText.text + " (" + gm.team1Score.text + ") / "
                 + gm.team2Name.text + " " + gm.team2PercentageText.text + " (" + gm.team2Score.text + "), player in team " + gm.playerTeamId);
