@@ -111,6 +111,7 @@ public class MenuTests
         Assert.True(play.Game.twitterLikeButton.activeSelf);
         Assert.False(play.Game.facebookLikeButton.activeSelf);
         Assert.False(play.Game.skinsList.Find(s => s.skinName == "moose").isLocked);
+        play.ForgiveTheSecondUnlockScreenshot();
 
         play.Lines.Clear();
         play.Do("click GameManager.followTwitter", "pause", "resume", "wait 1.5");
@@ -127,6 +128,7 @@ public class MenuTests
         Assert.True(play.Said("open URL instagram://"));
         Assert.True(play.Game.facebookLikeButton.activeSelf);
         Assert.False(play.Game.skinsList.Find(s => s.skinName == "sheriff").isLocked);
+        play.ForgiveTheSecondUnlockScreenshot();
 
         play.Do("click GameManager.shareGame");
         Assert.True(play.Said("share sheet Share... Check out this game I have just found ! #goonsio http://play.google.com/store/apps/details?id=" + Application.identifier));

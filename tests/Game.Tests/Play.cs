@@ -12,12 +12,20 @@ public sealed class Play : IDisposable
 {
     public readonly string DataPath;
     public readonly List<string> Lines = new List<string>();
+    /// <summary>Exceptions and errors the game logged: a test fails on any.</summary>
+    public readonly List<string> Errors = new List<string>();
     public Host Host;
 
     public Play(string dataPath = null, int seed = 1)
     {
         DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "arena-test-" + Guid.NewGuid().ToString("N"));
-        Host = new Host(DataPath, seed, Lines.Add);
+        Host = new Host(DataPath, seed, Output);
+    }
+
+    void Output(string line)
+    {
+        Lines.Add(line);
+        if (line.StartsWith("exception") || line.StartsWith("error")) Errors.Add(line);
     }
 
     public GameManager Game { get { return Host.Scene.Game; } }
@@ -34,7 +42,7 @@ public sealed class Play : IDisposable
     public Play Restart(int seed = 1)
     {
         Lines.Clear();
-        Host = new Host(DataPath, seed, Lines.Add);
+        Host = new Host(DataPath, seed, Output);
         return this;
     }
 
@@ -46,6 +54,14 @@ public sealed class Play : IDisposable
     }
 
     public bool Said(string text) { return Lines.Any(l => l.Contains(text)); }
+
+    /// <summary>A social skin is locked in both skin lists, so it gets two unlock screens; the
+    /// second one's screenshot finds the capture already used by the first and fails, as it does
+    /// on the phone.</summary>
+    public void ForgiveTheSecondUnlockScreenshot()
+    {
+        Errors.RemoveAll(e => e.Contains("CaptureScreenshot.CreateScreenshotwithLogo"));
+    }
 
     /// <summary>Puts a rival right in front of the player, inside the sword's reach.</summary>
     public Ninja RivalInReach(float x = 1.6f, float y = 0.3f, Ninja except = null)
@@ -79,6 +95,7 @@ public sealed class Play : IDisposable
     public void Dispose()
     {
         Engine.Step();
+        Assert.Empty(Errors);
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }
 }

@@ -63,6 +63,7 @@ public class SkinTests
         play.Do("click SkinController.moose.doSkinAction", "wait 2");
         Assert.True(play.Said("open URL fb://page/"));
         Assert.False(Tile(play, "moose").isLocked);
+        play.ForgiveTheSecondUnlockScreenshot();
         play.Do("click SkinController.santa.doSkinAction");
         Assert.True(play.Game.watchSkinAdPanel.activeSelf);
         Assert.Equal("(0/3)", play.Game.skinAdWatchCountText.text);
