@@ -173,7 +173,8 @@ public class Host
             + string.Join(", ", rivals.Select(n => n.ninjaName + " " + n.score + " at " + (Vector2)n.transform.position)));
         if (gm.gameMode == GameManager.GameMode.TEAM)
             sb.AppendLine("teams: " + gm.team1Name.text + " " + gm.team1PercentageText.text + " (" + gm.team1Score.text + ") / "
-                + gm.team2Name.text + " " + gm.team2PercentageText.text + " (" + gm.team2Score.text + "), player in team " + gm.playerTeamId);
+                + gm.team2Name.text + " " + gm.team2PercentageText.text + " (" + gm.team2Score.text + "), bar " + gm.team2Bar.fillAmount.ToString("0.00", CultureInfo.InvariantCulture)
+                + ", player in team " + gm.playerTeamId);
         SaveState st = SaveManager.Instance.state;
         sb.AppendLine("best: score " + st.bestScore + ", kills " + st.bestKill + ", time " + st.bestSurviveTime + "s; classic " + st.bestScoreClassic + "/" + st.bestKillClassic + "/" + st.bestSurviveTimeClassic
             + "s; flag " + st.bestScoreFlag + "/" + st.bestKillFlag + "/" + st.bestFlagHoldTime + "s; team " + st.bestScoreTeam + "/" + st.bestKillTeam + "/" + st.teamModeMaxPercentage + "%");
