@@ -3,31 +3,16 @@ using Xunit;
 
 public class AdTests
 {
-    // A run that ends with the given score after the given time.
-    static void EndRun(Play play, int score, float time = 10f)
-    {
-        play.Player.score = play.Game.playerScore = score;
-        play.Game.playerDieTime = time;
-        play.RivalStrikes();
-        play.Do("wait 4");
-    }
 
-    static Play Running()
-    {
-        Play play = new Play();
-        play.Do("wait 1.5", "name Neo").StartRun();
-        play.Calm();
-        return play;
-    }
 
     [Fact]
     public void AWatchedAdRevivesTheRunWithItsStatsAndARevivedRunOffersNoSecondRevive()
     {
-        using Play play = Running();
+        using Play play = Play.Running();
         play.RivalInReach();
         play.Do("attack", "wait 1");
         float sword = play.Player.swordSize;
-        EndRun(play, 600, 12f);
+        play.EndRun(600, 12f);
         Assert.True(play.Game.getPreviousLevelPopup.activeSelf);
         Assert.Equal("600", play.Game.reviveScoreText.text);
         Assert.Equal("1", play.Game.reviveKillText.text);
@@ -42,7 +27,7 @@ public class AdTests
         Assert.True(play.Game.playerDieTime >= 12f);
         Assert.Equal(sword, play.Player.swordSize);
 
-        EndRun(play, 700, 14f);
+        play.EndRun(700, 14f);
         Assert.False(play.Game.getPreviousLevelPopup.activeSelf);
         Assert.True(play.Game.deadScene.activeSelf);
     }
@@ -50,8 +35,8 @@ public class AdTests
     [Fact]
     public void ARunUnderFiveHundredOffersNoRevive()
     {
-        using Play play = Running();
-        EndRun(play, 499);
+        using Play play = Play.Running();
+        play.EndRun(499);
         Assert.False(play.Game.getPreviousLevelPopup.activeSelf);
         Assert.True(play.Game.deadScene.activeSelf);
     }
@@ -59,8 +44,8 @@ public class AdTests
     [Fact]
     public void RefusingTheReviveOrAnUnfinishedAdGoesToTheDeadScreenWithoutAnInterstitial()
     {
-        using Play play = Running();
-        EndRun(play, 600, 40f);
+        using Play play = Play.Running();
+        play.EndRun(600, 40f);
         play.Do("click GameManager.CloseGetPreviousLevelPopup", "wait 1.5");
         Assert.True(play.Said("ad interstitial"));
         Assert.False(play.Game.getPreviousLevelPopup.activeSelf);
@@ -68,10 +53,10 @@ public class AdTests
 
         play.Lines.Clear();
         play.Do("click GameManager.startGame");
-        EndRun(play, 600, 40f);
+        play.EndRun(600, 40f);
         Assert.False(play.Game.getPreviousLevelPopup.activeSelf);
         play.Do("click GameManager.startGame");
-        EndRun(play, 600, 40f);
+        play.EndRun(600, 40f);
         Assert.True(play.Game.getPreviousLevelPopup.activeSelf);
         play.Lines.Clear();
         FyberPlugin.AdNetwork.HasAds = false;
@@ -84,14 +69,14 @@ public class AdTests
     [Fact]
     public void ALongRunEndsWithAnInterstitialThatMayAskForNotificationsFromTheThirdPlay()
     {
-        using Play play = Running();
-        EndRun(play, 100, 31f);
+        using Play play = Play.Running();
+        play.EndRun(100, 31f);
         Assert.True(play.Said("ad interstitial interstitial shown"));
         Assert.False(play.Said("push init"));
         for (int run = 2; run <= 3; run++)
         {
             play.Do("click GameManager.startGame");
-            EndRun(play, 100, 31f);
+            play.EndRun(100, 31f);
         }
         Assert.True(play.Said("push init"));
         Assert.Equal(1, PlayerPrefs.GetInt("IsNotificationPermissionShown"));
@@ -100,13 +85,13 @@ public class AdTests
     [Fact]
     public void InPortraitTheBannerHidesTheTitleAndSlidesTheScoreboardDownAndARemovedAdClosesTheRevive()
     {
-        using Play play = Running();
+        using Play play = Play.Running();
         play.Do("rotate portrait", "wait 1");
         Assert.True(play.Said("ad banner banner shown"));
         Assert.False(play.Game.portraitDeadSceneTitle.activeSelf);
         Assert.True(play.Game.scoreboard2.GetComponent<RectTransform>().anchoredPosition.y <= 0);
 
-        EndRun(play, 600);
+        play.EndRun(600);
         Assert.True(play.Game.getPreviousLevelPopup.activeSelf);
         play.Do("ads off", "wait 1");
         Assert.False(play.Game.getPreviousLevelPopup.activeSelf);

@@ -4,15 +4,6 @@ using Xunit;
 
 public class ArenaLifeTests
 {
-    static Play Running()
-    {
-        Play play = new Play();
-        play.Do("wait 1.5", "name Neo").StartRun();
-        play.Calm();
-        play.Player.pController.lastDirection = Vector2.right;
-        play.Do("wait 0.05");
-        return play;
-    }
 
     static int ActivePieces() { return PoolManager.Instance.pools.Find(p => p.name == "Piece").objects.Count(o => o.activeSelf); }
 
@@ -20,7 +11,7 @@ public class ArenaLifeTests
     [Fact]
     public void TheSwordKillsALittleSlimeAndWoundsABigOneUntilItSplits()
     {
-        using Play play = Running();
+        using Play play = Play.Running();
         LittleGreenPiece little = play.Game.greenPieces.Select(g => g.GetComponent<LittleGreenPiece>()).First(s => s != null && s.gameObject.activeSelf);
         little.transform.position = play.Player.transform.position + new Vector3(1.6f, 0.3f, 0);
         play.Do("attack", "wait 1.2");
@@ -45,7 +36,7 @@ public class ArenaLifeTests
     [Fact]
     public void ASlimesTouchSlowsAFighterForAWhile()
     {
-        using Play play = Running();
+        using Play play = Play.Running();
         LittleGreenPiece slime = play.Game.greenPieces.Select(g => g.GetComponent<LittleGreenPiece>()).First(s => s != null && s.gameObject.activeSelf);
         foreach (GameObject other in play.Game.greenPieces) other.SetActive(other == slime.gameObject);
         slime.transform.position = play.Player.transform.position;
@@ -61,7 +52,7 @@ public class ArenaLifeTests
     [Fact]
     public void ADummyHitBySwordCountsAndBurstsIntoPieces()
     {
-        using Play play = Running();
+        using Play play = Play.Running();
         WalkingTree dummy = AIManager.Instance.trees[0];
         dummy.transform.position = play.Player.transform.position + new Vector3(1.8f, 0.3f, 0);
         int pieces = ActivePieces();
@@ -76,7 +67,7 @@ public class ArenaLifeTests
     [Fact]
     public void AKilledRivalComesBackIntoPlayElsewhere()
     {
-        using Play play = Running();
+        using Play play = Play.Running();
         Ninja rival = play.RivalInReach();
         play.Do("attack", "wait 0.5");
         Assert.True(rival.isDead);

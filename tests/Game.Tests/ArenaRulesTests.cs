@@ -5,17 +5,11 @@ using Xunit;
 
 public class ArenaRulesTests
 {
-    static Play Running()
-    {
-        Play play = new Play();
-        play.Do("wait 1.5", "name Neo").StartRun();
-        return play;
-    }
 
     [Fact]
     public void TwoKillsInOneSwingScoreTheStreakBonusAndShowTheBanner()
     {
-        using Play play = Running();
+        using Play play = Play.Running();
         Ninja first = play.RivalInReach();
         Ninja second = play.RivalInReach(1.5f, -0.4f, first);
         first.swordSize = second.swordSize = 2f;
@@ -33,7 +27,7 @@ public class ArenaRulesTests
     [Fact]
     public void AKillAfterTheWindowStartsANewStreak()
     {
-        using Play play = Running();
+        using Play play = Play.Running();
         play.RivalInReach();
         play.Do("attack", "wait 4");
         int afterFirst = play.Game.playerScore;
@@ -47,7 +41,7 @@ public class ArenaRulesTests
     [Fact]
     public void TheSwordGrowsWithPiecesUpToItsCap()
     {
-        using Play play = Running();
+        using Play play = Play.Running();
         Vector3 at = play.Player.transform.position;
         PoolManager.Instance.Spawn("Piece", at, Quaternion.identity);
         play.Do("wait 0.1");
@@ -64,7 +58,7 @@ public class ArenaRulesTests
     [Fact]
     public void ABlinkDashesAlongTheHeadingStopsAtTheArenaEdgeAndRefills()
     {
-        using Play play = Running();
+        using Play play = Play.Running();
         play.Calm();
         play.Player.transform.position = new Vector3(0, 0, 1);
         play.Player.pController.lastDirection = Vector2.right;
@@ -86,7 +80,7 @@ public class ArenaRulesTests
     [Fact]
     public void TheLeaderboardListsTheTopThreeInOrderAndThePlayersOwnRank()
     {
-        using Play play = Running();
+        using Play play = Play.Running();
         var rivals = play.Game.ninjas.Where(n => n != play.Player).ToList();
         for (int i = 0; i < rivals.Count; i++) rivals[i].score = 100 + i * 10;
         play.Player.score = play.Game.playerScore = 105;

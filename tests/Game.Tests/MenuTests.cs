@@ -4,22 +4,7 @@ using Xunit;
 
 public class MenuTests
 {
-    static Play Played()
-    {
-        Play play = new Play();
-        SaveManager.Instance.SetFirstPlay(false);
-        PlayerPrefs.SetInt("TutorialSeen", 1);
-        return play.Restart().Do("wait 1.5");
-    }
 
-    static void EndRun(Play play, int score, float time)
-    {
-        play.Calm();
-        play.Player.score = play.Game.playerScore = score;
-        play.Game.playerDieTime = time;
-        play.RivalStrikes();
-        play.Do("wait 4");
-    }
 
     [Fact]
     public void SettingsFreeTheRotationAndLockTheChosenOrientation()
@@ -51,7 +36,7 @@ public class MenuTests
     [Fact]
     public void TheTutorialCaptionFollowsTheVideoAndClosesToTheDeadScreen()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         play.Do("click GameManager.getTutorialScene false", "wait 0.5");
         Assert.True(play.Game.tutorialScene.activeSelf);
         Assert.False(play.Game.deadScene.activeSelf);
@@ -76,7 +61,7 @@ public class MenuTests
     [Fact]
     public void TheNewFeaturePopupShowsOnceAndTheRatePopupAfterAGoodRunFromTheThirdSession()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         Assert.True(play.Game.newPopupPanel.activeSelf);
         play.Do("click GameManager.CloseNewPopup");
         Assert.False(play.Game.newPopupPanel.activeSelf);
@@ -84,7 +69,7 @@ public class MenuTests
         Assert.False(play.Game.newPopupPanel.activeSelf);
 
         play.Do("click GameManager.startGame");
-        EndRun(play, 400, 25f);
+        play.EndRun(400, 25f);
         Assert.True(play.Game.ratePopUp.activeSelf);
         Assert.False(play.Game.deadScene.activeSelf);
         play.Do("click GameManager.closeRatePopup");
@@ -92,7 +77,7 @@ public class MenuTests
         Assert.True(play.Game.deadScene.activeSelf);
 
         play.Do("click GameManager.startGame");
-        EndRun(play, 400, 25f);
+        play.EndRun(400, 25f);
         Assert.False(play.Game.ratePopUp.activeSelf);
         play.Do("click GameManager.rateGame 1");
         Assert.True(play.Said("open URL market://details?id=" + Application.identifier));
@@ -103,7 +88,7 @@ public class MenuTests
     [Fact]
     public void TheSocialButtonCyclesOpensEachPageAndUnlocksItsSkins()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         Assert.True(play.Game.facebookLikeButton.activeSelf);
         play.Do("click GameManager.likeFacebook", "wait 1.5");
         Assert.True(play.Said("open URL fb://page/"));
@@ -137,7 +122,7 @@ public class MenuTests
     [Fact]
     public void AScreenshotFlashesFliesOutAndIsSharedWithTheLogoAfterTheRun()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         play.Do("click GameManager.startGame");
         play.Calm();
         play.Do("wait 4");
@@ -150,7 +135,7 @@ public class MenuTests
         Assert.False(play.Game.tempScreenshotParent.gameObject.activeSelf);
         Assert.Equal(220f, play.Game.takeScreenshotButton.anchoredPosition.x);
 
-        EndRun(play, 100, 10f);
+        play.EndRun(100, 10f);
         Assert.True(play.Game.screenShotPopUp.activeSelf);
         Texture2D shot = (Texture2D)play.Game.screenshotImage.texture;
         Assert.Equal(1920, shot.width);
@@ -171,7 +156,7 @@ public class MenuTests
     [Fact]
     public void TheFlashRisesToItsPeakThenFades()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         play.Do("click GameManager.startGame");
         play.Calm();
         play.Do("wait 0.1", "click GameManager.takeScreenshot");
@@ -195,11 +180,11 @@ public class MenuTests
     [Fact]
     public void APortraitScreenshotIsFittedIntoTheBackground()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         play.Do("click GameManager.getSettingsScene", "rotate portrait", "wait 0.1", "click GameManager.closeSettingsScene", "click GameManager.startGame");
         play.Calm();
         play.Do("wait 4", "click GameManager.takeScreenshot", "wait 3");
-        EndRun(play, 100, 10f);
+        play.EndRun(100, 10f);
         CaptureScreenshot capture = CaptureScreenshot.instance;
         Texture2D shot = capture.ScreenshotWithLogoTexture;
         Assert.Equal(capture.portraitBackground.width, shot.width);

@@ -46,6 +46,35 @@ public sealed class Play : IDisposable
         return this;
     }
 
+    /// <summary>A new start, in a run, with the rivals calmed down.</summary>
+    public static Play Running()
+    {
+        Play play = new Play();
+        play.Do("wait 1.5", "name Neo").StartRun();
+        play.Calm();
+        play.Player.pController.lastDirection = Vector2.right;
+        return play.Do("wait 0.05");
+    }
+
+    /// <summary>A save that has played once, so the menus open on the dead screen.</summary>
+    public static Play Played()
+    {
+        Play play = new Play();
+        SaveManager.Instance.SetFirstPlay(false);
+        PlayerPrefs.SetInt("TutorialSeen", 1);
+        return play.Restart().Do("wait 1.5");
+    }
+
+    /// <summary>The run ends with this score after this many seconds: a rival kills the player.</summary>
+    public void EndRun(int score, float time = 10f)
+    {
+        Calm();
+        Player.score = Game.playerScore = score;
+        Game.playerDieTime = time;
+        this.RivalStrikes();
+        Do("wait 4");
+    }
+
     /// <summary>Past the first tutorial and into a run.</summary>
     public Play StartRun()
     {

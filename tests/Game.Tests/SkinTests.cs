@@ -7,19 +7,11 @@ public class SkinTests
 {
     static SkinController Tile(Play play, string skin) { return play.Game.skinsList.Find(s => s.skinName == skin); }
 
-    // A save that has played once, so the menus open on the dead screen.
-    static Play Played()
-    {
-        Play play = new Play();
-        SaveManager.Instance.SetFirstPlay(false);
-        PlayerPrefs.SetInt("TutorialSeen", 1);
-        return play.Restart().Do("wait 1.5");
-    }
 
     [Fact]
     public void TheSkinsScreenEquipsAnUnlockedSkinForTheNextRun()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         SaveManager.Instance.SetSkinStatus("curl", false);
         SaveManager.Instance.AddTotalKillCount(12);
         play.Restart().Do("wait 1.5");
@@ -52,7 +44,7 @@ public class SkinTests
     [Fact]
     public void ALockedTileShowsItsProgressAndSocialAndAdTilesRunTheirAction()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         SaveManager.Instance.AddTotalKillCount(12);
         play.Do("click GameManager.getSkinsScene", "wait 0.2");
         SkinController curl = Tile(play, "curl");
@@ -72,7 +64,7 @@ public class SkinTests
     [Fact]
     public void SkinsWhoseConditionTheSavesMeetUnlockAfterARunOneScreenAtATime()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         SaveManager.Instance.AddTotalKillCount(50);
         SaveManager.Instance.SetBestKill(3);
         play.Do("click GameManager.startGame", "wait 1");
@@ -98,7 +90,7 @@ public class SkinTests
     [Fact]
     public void CheckUnlockedSkinFollowsEachKindOfCondition()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         SaveManager save = SaveManager.Instance;
         save.SetBestSlimeKillCount(5);
         save.SetTeamModeMaxPercentage(60);
@@ -116,7 +108,7 @@ public class SkinTests
     [Fact]
     public void TheDefaultSkinsColourCyclesBothWaysAndDressesTheNextRun()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         play.Do("click GameManager.getSkinsScene", "wait 0.2", "click ColorSelector.getPrevColor");
         int last = play.Game.colorList.Count - 1;
         Assert.Equal(last, play.Save.defaultSkinColorId);
@@ -130,7 +122,7 @@ public class SkinTests
     [Fact]
     public void ATrialRunWearsTheSkinThenTheOwnSkinIsBackAndTheTrialSkinStaysLocked()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         play.Do("click GameManager.getSkinsScene", "wait 0.2", "click SkinController.hanzo.GetTrySkinPanel");
         Assert.True(play.Game.trySkinPanel.activeSelf);
         for (int i = 0; i < 40 && !play.Player.gameObject.activeSelf; i++) play.Do("wait 1");
@@ -155,7 +147,7 @@ public class SkinTests
     [Fact]
     public void AnAdSkinUnlocksOnTheWatchThatReachesItsCountWithACooldownBetween()
     {
-        using Play play = Played();
+        using Play play = Play.Played();
         play.Do("click GameManager.getSkinsScene", "wait 0.2", "click SkinController.santa.doSkinAction");
         Assert.True(play.Game.skinAdReadyPanel.activeSelf);
         play.Do("click GameManager.ShowOutOfFlowIncentivizedAd", "wait 0.1");
