@@ -13,7 +13,6 @@ namespace Spine
         public float r = 1, g = 1, b = 1, a = 1;
         internal Slot(string name) { this.name = name; }
         public void SetColor(Color c) { r = c.r; g = c.g; b = c.b; a = c.a; }
-        public Color GetColor() { return new Color(r, g, b, a); }
     }
 
     public class Skeleton
@@ -32,7 +31,6 @@ namespace Spine
         public void SetToSetupPose() { SetSlotsToSetupPose(); }
         public void SetSlotsToSetupPose() { foreach (Slot s in slots.Values) s.SetColor(Color.white); }
         public void SetColor(Color c) { r = c.r; g = c.g; b = c.b; a = c.a; }
-        public Color GetColor() { return new Color(r, g, b, a); }
     }
 
     public class Animation

@@ -80,7 +80,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
     }
 
     public sealed class MeshRenderer : Renderer { }
@@ -128,9 +128,9 @@ namespace UnityEngine
 
     public sealed class Sprite : Object { }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
     public class Texture : Object
     {
@@ -155,8 +155,6 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         public TextureFormat format { get; private set; }
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
 
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
