@@ -30,7 +30,14 @@ public static class Program
         IEnumerable<string> lines = script != null ? script.Split(';') : ReadLines();
         foreach (string line in lines)
         {
-            if (!host.Run(line.Trim())) break;
+            try
+            {
+                if (!host.Run(line.Trim())) break;
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidCastException)
+            {
+                Console.WriteLine("cannot read the command '" + line.Trim() + "': " + e.Message);
+            }
         }
         return 0;
     }
