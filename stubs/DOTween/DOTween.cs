@@ -30,24 +30,24 @@ namespace DG.Tweening
 
     public sealed class Tweener : Tween
     {
-        readonly Func<float> getFrom;
+        readonly Action start;
         readonly Action<float> set;
         readonly float duration;
-        float from, elapsed;
+        float elapsed;
         bool started;
 
-        internal Tweener(Func<float> getFrom, Action<float> set, float duration) { this.getFrom = getFrom; this.set = set; this.duration = duration; }
+        /// <summary>start reads the value the tween begins from, once its delay is over; set
+        /// applies progress t from 0 to 1.</summary>
+        internal Tweener(Action start, Action<float> set, float duration) { this.start = start; this.set = set; this.duration = duration; }
 
         internal override bool Run(float dt)
         {
-            if (!started) { started = true; from = getFrom(); }
+            if (!started) { started = true; start(); }
             elapsed += dt;
             float t = duration <= 0 ? 1f : Mathf.Clamp01(elapsed / duration);
             set(t);
             return t >= 1f;
         }
-
-        internal float From { get { return from; } }
     }
 
     public sealed class Sequence : Tween
@@ -91,9 +91,8 @@ namespace DG.Tweening
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            Tweener tw = null;
-            tw = new Tweener(() => getter(), t => setter(tw.From + (endValue - tw.From) * t), duration);
-            return Add(tw);
+            float from = 0f;
+            return Add(new Tweener(() => from = getter(), t => setter(from + (endValue - from) * t), duration));
         }
 
         public static Sequence Sequence() { return Add(new Sequence()); }
@@ -110,21 +109,21 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
             Vector3 from = Vector3.zero;
-            return DOTween.Add(new Tweener(() => { from = target.localScale; return 0f; },
+            return DOTween.Add(new Tweener(() => from = target.localScale,
                 t => { if (target != null) target.localScale = Vector3.Lerp(from, Vector3.one * endValue, t); }, duration));
         }
 
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
             Vector2 from = Vector2.zero;
-            return DOTween.Add(new Tweener(() => { from = target.anchoredPosition; return 0f; },
+            return DOTween.Add(new Tweener(() => from = target.anchoredPosition,
                 t => { if (target != null) target.anchoredPosition = Vector2.Lerp(from, endValue, t); }, duration));
         }
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
             float from = 0f;
-            return DOTween.Add(new Tweener(() => { from = target.anchoredPosition.x; return 0f; },
+            return DOTween.Add(new Tweener(() => from = target.anchoredPosition.x,
                 t => { if (target != null) target.anchoredPosition = new Vector2(from + (endValue - from) * t, target.anchoredPosition.y); }, duration));
         }
     }

@@ -70,25 +70,9 @@ namespace Spine
 
 namespace Spine.Unity
 {
-    public class SkeletonAnimation : MonoBehaviour
-    {
-        public float timeScale = 1f;
-        [NonSerialized] Skeleton skeleton;
-        [NonSerialized] AnimationState animationState;
-
-        public Skeleton Skeleton { get { return skeleton ?? (skeleton = new Skeleton()); } }
-        public AnimationState state { get { return animationState ?? (animationState = new AnimationState()); } }
-        public AnimationState AnimationState { get { return state; } }
-
-        public string AnimationName
-        {
-            get { TrackEntry e = state.GetCurrent(0); return e == null ? null : e.Animation.Name; }
-        }
-
-        void Update() { state.Update(Time.deltaTime * timeScale); }
-    }
-
-    public class SkeletonGraphic : MonoBehaviour
+    /// <summary>What the world animation and the UI graphic share: a skeleton and an animation
+    /// state that advances while the component is enabled.</summary>
+    public class SkeletonRenderer : MonoBehaviour
     {
         public float timeScale = 1f;
         [NonSerialized] Skeleton skeleton;
@@ -99,4 +83,16 @@ namespace Spine.Unity
 
         void Update() { AnimationState.Update(Time.deltaTime * timeScale); }
     }
+
+    public class SkeletonAnimation : SkeletonRenderer
+    {
+        public AnimationState state { get { return AnimationState; } }
+
+        public string AnimationName
+        {
+            get { TrackEntry e = state.GetCurrent(0); return e == null ? null : e.Animation.Name; }
+        }
+    }
+
+    public class SkeletonGraphic : SkeletonRenderer { }
 }

@@ -35,13 +35,6 @@ namespace UnityEngine
 
         internal virtual void DestroyNow() { destroyed = true; }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            if (original is GameObject go) return (T)(Object)Cloner.Clone(go);
-            if (original is Component c) return (T)(Object)Cloner.Clone(c.gameObject).GetComponent(c.GetType());
-            throw new NotSupportedException("Instantiate of " + original.GetType().Name);
-        }
-
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             return Cloner.Clone(original, position, rotation);
@@ -163,7 +156,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public bool CompareTag(string t) { return gameObject.CompareTag(t); }
 
         internal override void DestroyNow()

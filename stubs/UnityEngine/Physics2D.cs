@@ -65,8 +65,13 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            List<BoxCollider2D> colliders = new List<BoxCollider2D>();
-            foreach (GameObject root in Engine.roots.ToArray()) Move(root, colliders);
+            foreach (Rigidbody2D rb in Engine.Active<Rigidbody2D>())
+            {
+                if (rb.isKinematic) continue;
+                if (rb.drag > 0) rb.velocity *= 1f / (1f + rb.drag * Engine.FrameTime);
+                rb.transform.position += (Vector3)(rb.velocity * Engine.FrameTime);
+            }
+            List<BoxCollider2D> colliders = Engine.Active<BoxCollider2D>().FindAll(box => box.enabled);
 
             int n = colliders.Count;
             Vector2[][] corners = new Vector2[n][];
@@ -107,21 +112,6 @@ namespace UnityEngine
                 Dispatch(a, b, trigger);
                 Dispatch(b, a, trigger);
             }
-        }
-
-        static void Move(GameObject go, List<BoxCollider2D> colliders)
-        {
-            if (!go.activeFlag || go.destroyed) return;
-            foreach (Component c in go.components.ToArray())
-            {
-                if (c is Rigidbody2D rb && !rb.isKinematic)
-                {
-                    if (rb.drag > 0) rb.velocity *= 1f / (1f + rb.drag * Engine.FrameTime);
-                    go.transform.position += (Vector3)(rb.velocity * Engine.FrameTime);
-                }
-                if (c is BoxCollider2D box && box.enabled) colliders.Add(box);
-            }
-            foreach (Transform child in go.transform.children.ToArray()) Move(child.gameObject, colliders);
         }
 
         static bool Overlap(Vector2[] a, Vector2[] b)

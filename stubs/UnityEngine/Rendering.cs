@@ -24,16 +24,7 @@ namespace UnityEngine
             internal set { mainCamera = value; }
         }
 
-        static Camera FindMain()
-        {
-            foreach (GameObject root in Engine.roots)
-            {
-                if (!root.activeInHierarchy) continue;
-                foreach (Camera c in root.GetComponentsInTree<Camera>())
-                    if (c.CompareTag("MainCamera")) return c;
-            }
-            return null;
-        }
+        static Camera FindMain() { return Engine.Active<Camera>().Find(c => c.CompareTag("MainCamera")); }
 
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
@@ -47,17 +38,6 @@ namespace UnityEngine
         {
             Vector3 c = transform.position;
             return Math.Abs(p.x - c.x) <= orthographicSize * Screen.width / Screen.height && Math.Abs(p.y - c.y) <= orthographicSize;
-        }
-    }
-
-    static class TreeSearch
-    {
-        internal static System.Collections.Generic.List<T> GetComponentsInTree<T>(this GameObject go)
-        {
-            System.Collections.Generic.List<T> found = new System.Collections.Generic.List<T>(go.GetComponents<T>());
-            foreach (Transform child in go.transform.children)
-                if (child.gameObject.activeInHierarchy) found.AddRange(child.gameObject.GetComponentsInTree<T>());
-            return found;
         }
     }
 

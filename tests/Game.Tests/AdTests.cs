@@ -3,8 +3,6 @@ using Xunit;
 
 public class AdTests
 {
-
-
     [Fact]
     public void AWatchedAdRevivesTheRunWithItsStatsAndARevivedRunOffersNoSecondRevive()
     {

@@ -7,7 +7,6 @@ public class ArenaLifeTests
 
     static int ActivePieces() { return PoolManager.Instance.pools.Find(p => p.name == "Piece").objects.Count(o => o.activeSelf); }
 
-
     [Fact]
     public void TheSwordKillsALittleSlimeAndWoundsABigOneUntilItSplits()
     {

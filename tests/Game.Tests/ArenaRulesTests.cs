@@ -5,7 +5,6 @@ using Xunit;
 
 public class ArenaRulesTests
 {
-
     [Fact]
     public void TwoKillsInOneSwingScoreTheStreakBonusAndShowTheBanner()
     {

@@ -4,8 +4,6 @@ using Xunit;
 
 public class MenuTests
 {
-
-
     [Fact]
     public void SettingsFreeTheRotationAndLockTheChosenOrientation()
     {

@@ -7,7 +7,6 @@ public class SkinTests
 {
     static SkinController Tile(Play play, string skin) { return play.Game.skinsList.Find(s => s.skinName == skin); }
 
-
     [Fact]
     public void TheSkinsScreenEquipsAnUnlockedSkinForTheNextRun()
     {
