@@ -52,13 +52,16 @@ public class AdManager : MonoBehaviour
 
     void Update()
     {
-        // A loaded rewarded ad that the network takes back is reported once.
+        // A loaded rewarded ad that the network takes back is reported once; once the network
+        // has ads again, one is requested again, as the ad SDK reloads.
         if (rewardedAdLoaded && !AdNetwork.HasAds)
         {
             rewardedAdLoaded = false;
             if (OnRewardedAdRemoved != null)
                 OnRewardedAdRemoved();
         }
+        else if (!rewardedAdLoaded && AdNetwork.HasAds)
+            RequestRewardedAd(null);
 
         // The banner is shown at the bottom of the portrait screen only.
         if (bannerRequested && !IsShowingBanner && (Screen.orientation == ScreenOrientation.Portrait || Screen.orientation == ScreenOrientation.PortraitUpsideDown)

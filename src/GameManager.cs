@@ -843,9 +843,10 @@ public class GameManager : MonoBehaviour {
 
 	void Start()
     {
-        // NotificationHandler.Initialize is called here again on every launch until the prompt has
-        // been marked as shown; only CheckAndInitializeNotification records that it was shown.
-        if (playCount >= 2 && !isNotificationPermissionShown)
+        // NotificationHandler.Initialize starts OneSignal on every launch from the third play on,
+        // so its handlers run; only CheckAndInitializeNotification records that the prompt was
+        // shown.
+        if (playCount >= 2)
         {
             NotificationHandler.Initialize();
         }
@@ -2471,6 +2472,7 @@ public class GameManager : MonoBehaviour {
 		
 		tutorialScene.SetActive(true);
 		tutorialScene2.SetActive(true);
+        tutorialPlayer.gameObject.SetActive(true);
         tutorialTextRoutine = StartCoroutine(setTutorialScene());
     }
 
@@ -2484,8 +2486,10 @@ public class GameManager : MonoBehaviour {
             // loops back to frame 0.
             yield return new WaitUntil(() => tutorialPlayer.frame == 0);
             tutorialText.text = "Use your sword to kill!";
+            tutorialText2.text = "Use your sword to kill!";
             yield return new WaitUntil(() => tutorialPlayer.frame >= 106);
             tutorialText.text = "Use your blink to run away!";
+            tutorialText2.text = "Use your blink to run away!";
         }
     }
 
@@ -2756,7 +2760,7 @@ public class GameManager : MonoBehaviour {
 
     private IEnumerator SkinUnlockScreenSaver()
     {
-        yield return new WaitWhile(() => !CaptureScreenshot.instance.isDone);
+        yield return new WaitWhile(() => !CaptureScreenshot.instance.isDone || CaptureScreenshot.instance.ScreenshotTexture == null);
         CaptureScreenshot.instance.CreateScreenshotwithLogo();
         screenshotImage.texture = CaptureScreenshot.instance.ScreenshotWithLogoTexture;
         screenshotImage2.texture = CaptureScreenshot.instance.ScreenshotWithLogoTexture;

@@ -102,6 +102,10 @@ public class ServiceTests
 
         play.Do("pause", "notify Tap me", "resume");
         Assert.Contains("ApplicationOpenedWithNotification", GameAnalytics.Events);
+
+        PlayerPrefs.SetInt("IsNotificationPermissionShown", 1);
+        play.Restart().Do("wait 0.1", "notify Again");
+        Assert.True(play.Said("log GameControllerExample:HandleNotificationReceived: Again"));
     }
 
     [Fact]

@@ -54,7 +54,6 @@ public class SkinTests
         play.Do("click SkinController.moose.doSkinAction", "wait 2");
         Assert.True(play.Said("open URL fb://page/"));
         Assert.False(Tile(play, "moose").isLocked);
-        play.ForgiveTheSecondUnlockScreenshot();
         play.Do("click SkinController.santa.doSkinAction");
         Assert.True(play.Game.watchSkinAdPanel.activeSelf);
         Assert.Equal("(0/3)", play.Game.skinAdWatchCountText.text);
@@ -66,6 +65,7 @@ public class SkinTests
         using Play play = Play.Played();
         SaveManager.Instance.AddTotalKillCount(50);
         SaveManager.Instance.SetBestKill(3);
+        SaveManager.Instance.SetBestKillClassic(5);
         play.Do("click GameManager.startGame", "wait 1");
         play.RivalStrikes();
         play.Do("wait 4");
@@ -77,6 +77,11 @@ public class SkinTests
         play.Do("click GameManager.closeSkinUnlockedScreen", "wait 0.1");
         Assert.False(Tile(play, "spike").isLocked);
         Assert.True(play.Game.skinUnlockedScreen.activeSelf);
+
+        // Quit with a screen open: the next start shows the pending one.
+        play.Restart().Do("wait 1.5");
+        Assert.True(play.Game.skinUnlockedScreen.activeSelf);
+        Assert.False(Tile(play, "squint").isLocked);
         play.Do("click GameManager.closeSkinUnlockedScreen", "wait 0.1");
         Assert.False(play.Game.skinUnlockedScreen.activeSelf);
 
