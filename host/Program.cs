@@ -85,7 +85,12 @@ public class Host
             case "blink": if (Game.player.gameObject.activeSelf) Game.player.blink(); break;
             case "key": Input.Press(KeyCode.Escape); break;
             case "wait": Engine.Run(Number(words[0])); return !Application.QuitRequested;
-            case "rotate": Screen.orientation = rest == "portrait" ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft; break;
+            case "rotate":
+                // The screen turns only to an orientation that the game allows.
+                bool portrait = rest == "portrait";
+                if (portrait ? Screen.autorotateToPortrait : Screen.autorotateToLandscapeLeft)
+                    Screen.orientation = portrait ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft;
+                break;
             case "network": Application.internetReachability = rest == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
             case "ads": AdNetwork.HasAds = rest != "off"; break;
             case "notify": OneSignal.Deliver(rest); break;
@@ -138,7 +143,7 @@ public class Host
             .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
         if (method == null) { output("no method " + words[0]); return; }
         object[] args = method.GetParameters().Select((p, i) => i < argCount
-            ? Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)
+            ? Convert.ChangeType(words[i + 1], Nullable.GetUnderlyingType(p.ParameterType) ?? p.ParameterType, CultureInfo.InvariantCulture)
             : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
         try
         {

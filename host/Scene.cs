@@ -91,8 +91,25 @@ public class Scene
         gm.team1NameList = new List<string> { "Reds", "Tigers", "Roses" };
         gm.team2NameList = new List<string> { "Blues", "Frogs", "Waves" };
 
+        // The arena's border walls: static boxes whose inner faces stand half a fighter's body
+        // outside +-46.4, so a fighter's centre stays within the arena of Ninja.isHitBorder.
+        for (int i = 0; i < 4; i++)
+        {
+            BoxCollider2D wall = new GameObject("Wall" + i).AddComponent<BoxCollider2D>();
+            wall.size = i < 2 ? new Vector2(10, 200) : new Vector2(200, 10);
+            float at = (i % 2 == 0 ? 1 : -1) * (46.4f + 0.6f + 5);
+            wall.transform.position = i < 2 ? new Vector3(at, 0, 0) : new Vector3(0, at, 0);
+        }
+
         BuildCanvas(gm, "", 1920, 1080);
         BuildCanvas(gm, "2", 1080, 1920);
+        // What GameManager holds once for both orientations stands outside their two canvases.
+        GameObject shared = UI("UICanvasShared", null);
+        gm.newPopupPanel = UI("NewPopupPanel", shared.transform, false);
+        gm.popupVideoPlayerObject = UI("PopupVideo", gm.newPopupPanel.transform);
+        gm.popupVideoPlayerObject.AddComponent<VideoPlayer>();
+        gm.connectionLostPanel = UI("ConnectionLostPanel", shared.transform, false);
+        gm.tutorialPlayer = UI("TutorialVideo", shared.transform, false).AddComponent<VideoPlayer>();
         capture.cs = gm.UICanvasLandscape.GetComponent<CanvasScaler>();
         capture.iconTexture = Blank(64, 64, Color.white);
         capture.portraitBackground = Blank(720, 1280, Color.black);
@@ -204,7 +221,6 @@ public class Scene
         tips.attackText = "Tap the sword button to swing your sword.";
         tips.blinkText = "Tap the blink button to dash away.";
         Set(gm, "tutorialText" + s, UI("Caption", tutorial.transform).AddComponent<Text>());
-        if (s == "") gm.tutorialPlayer = UI("TutorialVideo", tutorial.transform).AddComponent<VideoPlayer>();
 
         MakeScreen(gm, "settingsScene" + s, c, false);
         MakeScreen(gm, "getPreviousLevelPopup" + s, c, false);
@@ -237,13 +253,6 @@ public class Scene
         Set(gm, "tempScreenshotParent" + s, thumb.transform);
         Set(gm, "screenshotTempImage" + s, thumb.AddComponent<RawImage>());
         Set(gm, "shareFilter" + s, UI("ShareFilter", c, false));
-        if (s == "")
-        {
-            gm.newPopupPanel = UI("NewPopupPanel", c, false);
-            gm.popupVideoPlayerObject = UI("PopupVideo", gm.newPopupPanel.transform);
-            gm.popupVideoPlayerObject.AddComponent<VideoPlayer>();
-            gm.connectionLostPanel = UI("ConnectionLostPanel", c, false);
-        }
     }
 
     static GameObject MakeScreen(GameManager gm, string field, Transform canvas, bool active)

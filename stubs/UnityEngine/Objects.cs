@@ -27,10 +27,10 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
+        // As in Unity, the object is destroyed after the frame's update loop (Engine.Step).
         public static void Destroy(Object obj)
         {
-            if (IsNull(obj)) return;
-            obj.DestroyNow();
+            if (!IsNull(obj) && !Engine.pendingDestroy.Contains(obj)) Engine.pendingDestroy.Add(obj);
         }
 
         internal virtual void DestroyNow() { destroyed = true; }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics: Rigidbody2D moves its object by velocity each frame, and
 // BoxCollider2D boxes (in world space, with the object's rotation and scale) that start to
-// overlap send OnTriggerEnter2D or OnCollisionEnter2D. There is no collision response.
+// overlap send OnTriggerEnter2D or OnCollisionEnter2D. The only collision response: a body does
+// not move into a wall (a solid box with no body).
 using System;
 using System.Collections.Generic;
 
@@ -65,22 +66,34 @@ namespace UnityEngine
 
         internal static void Step()
         {
+            List<BoxCollider2D> colliders = Engine.Active<BoxCollider2D>().FindAll(box => box.enabled);
+            int n = colliders.Count;
+            Rigidbody2D[] bodies = new Rigidbody2D[n];
+            List<Vector2[]> walls = new List<Vector2[]>();
+            Dictionary<Rigidbody2D, List<BoxCollider2D>> solid = new Dictionary<Rigidbody2D, List<BoxCollider2D>>();
+            for (int i = 0; i < n; i++)
+            {
+                bodies[i] = colliders[i].attachedRigidbody;
+                if (colliders[i].isTrigger) continue;
+                if (bodies[i] == null) walls.Add(colliders[i].Corners());
+                else if (solid.TryGetValue(bodies[i], out List<BoxCollider2D> own)) own.Add(colliders[i]);
+                else solid[bodies[i]] = new List<BoxCollider2D> { colliders[i] };
+            }
+
             foreach (Rigidbody2D rb in Engine.Active<Rigidbody2D>())
             {
                 if (rb.isKinematic) continue;
                 if (rb.drag > 0) rb.velocity *= 1f / (1f + rb.drag * Engine.FrameTime);
-                rb.transform.position += (Vector3)(rb.velocity * Engine.FrameTime);
+                Vector2 step = rb.velocity * Engine.FrameTime;
+                if (walls.Count == 0 || !solid.TryGetValue(rb, out List<BoxCollider2D> own)) rb.transform.position += (Vector3)step;
+                else { Move(rb, own, walls, new Vector3(step.x, 0)); Move(rb, own, walls, new Vector3(0, step.y)); }
             }
-            List<BoxCollider2D> colliders = Engine.Active<BoxCollider2D>().FindAll(box => box.enabled);
 
-            int n = colliders.Count;
             Vector2[][] corners = new Vector2[n][];
-            Rigidbody2D[] bodies = new Rigidbody2D[n];
             float[] minX = new float[n], maxX = new float[n], minY = new float[n], maxY = new float[n];
             for (int i = 0; i < n; i++)
             {
                 corners[i] = colliders[i].Corners();
-                bodies[i] = colliders[i].attachedRigidbody;
                 minX[i] = maxX[i] = corners[i][0].x; minY[i] = maxY[i] = corners[i][0].y;
                 foreach (Vector2 c in corners[i])
                 {
@@ -111,6 +124,20 @@ namespace UnityEngine
                 bool trigger = a.isTrigger || b.isTrigger;
                 Dispatch(a, b, trigger);
                 Dispatch(b, a, trigger);
+            }
+        }
+
+        // The only collision response: a body's solid box does not enter a solid box that has no
+        // body (a wall); the move along that axis is cancelled, so the body slides along it.
+        static void Move(Rigidbody2D rb, List<BoxCollider2D> own, List<Vector2[]> walls, Vector3 delta)
+        {
+            List<Vector2[]> before = own.ConvertAll(box => box.Corners());
+            rb.transform.position += delta;
+            for (int i = 0; i < own.Count; i++)
+            {
+                Vector2[] after = own[i].Corners();
+                foreach (Vector2[] wall in walls)
+                    if (Overlap(after, wall) && !Overlap(before[i], wall)) { rb.transform.position -= delta; return; }
             }
         }
 

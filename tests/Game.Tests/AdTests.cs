@@ -7,6 +7,7 @@ public class AdTests
     public void AWatchedAdRevivesTheRunWithItsStatsAndARevivedRunOffersNoSecondRevive()
     {
         using Play play = Play.Running();
+        play.Do("ads off", "wait 0.1", "ads on", "wait 0.1");
         play.RivalInReach();
         play.Do("attack", "wait 1");
         float sword = play.Player.swordSize;
@@ -83,8 +84,9 @@ public class AdTests
     [Fact]
     public void InPortraitTheBannerHidesTheTitleAndSlidesTheScoreboardDownAndARemovedAdClosesTheRevive()
     {
-        using Play play = Play.Running();
-        play.Do("rotate portrait", "wait 1");
+        using Play play = new Play();
+        play.Do("wait 1.5", "click GameManager.getSettingsScene", "rotate portrait", "wait 0.1", "click GameManager.closeSettingsScene").StartRun();
+        play.Do("wait 1");
         Assert.True(play.Said("ad banner banner shown"));
         Assert.False(play.Game.portraitDeadSceneTitle.activeSelf);
         Assert.True(play.Game.scoreboard2.GetComponent<RectTransform>().anchoredPosition.y <= 0);

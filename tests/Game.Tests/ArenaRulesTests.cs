@@ -77,6 +77,16 @@ public class ArenaRulesTests
     }
 
     [Fact]
+    public void TheArenaWallsStopThePlayerInTheCorner()
+    {
+        using Play play = Play.Running();
+        play.Do("stick 1 1", "wait 15");
+        Vector3 at = play.Player.transform.position;
+        Assert.InRange(at.x, 46f, 46.4f);
+        Assert.InRange(at.y, 46f, 46.4f);
+    }
+
+    [Fact]
     public void TheLeaderboardListsTheTopThreeInOrderAndThePlayersOwnRank()
     {
         using Play play = Play.Running();

@@ -54,6 +54,11 @@ public class MenuTests
         Assert.True(play.Game.deadScene.activeSelf);
         Assert.False(play.Game.tutorialScene.activeSelf);
         Assert.Equal("Use your sword to kill!", play.Game.tutorialText.text);
+
+        play.Do("click GameManager.getTutorialScene false", "wait 4");
+        Assert.True(play.Game.tutorialPlayer.gameObject.activeInHierarchy);
+        Assert.Equal("Use your blink to run away!", play.Game.tutorialText.text);
+        Assert.Equal("Use your blink to run away!", play.Game.tutorialText2.text);
     }
 
     [Fact]
@@ -94,7 +99,6 @@ public class MenuTests
         Assert.True(play.Game.twitterLikeButton.activeSelf);
         Assert.False(play.Game.facebookLikeButton.activeSelf);
         Assert.False(play.Game.skinsList.Find(s => s.skinName == "moose").isLocked);
-        play.ForgiveTheSecondUnlockScreenshot();
 
         play.Lines.Clear();
         play.Do("click GameManager.followTwitter", "pause", "resume", "wait 1.5");
@@ -111,7 +115,6 @@ public class MenuTests
         Assert.True(play.Said("open URL instagram://"));
         Assert.True(play.Game.facebookLikeButton.activeSelf);
         Assert.False(play.Game.skinsList.Find(s => s.skinName == "sheriff").isLocked);
-        play.ForgiveTheSecondUnlockScreenshot();
 
         play.Do("click GameManager.shareGame");
         Assert.True(play.Said("share sheet Share... Check out this game I have just found ! #goonsio http://play.google.com/store/apps/details?id=" + Application.identifier));

@@ -84,14 +84,6 @@ public sealed class Play : IDisposable
 
     public bool Said(string text) { return Lines.Any(l => l.Contains(text)); }
 
-    /// <summary>A social skin is locked in both skin lists, so it gets two unlock screens; the
-    /// second one's screenshot finds the capture already used by the first and fails, as it does
-    /// on the phone.</summary>
-    public void ForgiveTheSecondUnlockScreenshot()
-    {
-        Errors.RemoveAll(e => e.Contains("CaptureScreenshot.CreateScreenshotwithLogo"));
-    }
-
     /// <summary>Puts a rival right in front of the player, inside the sword's reach.</summary>
     public Ninja RivalInReach(float x = 1.6f, float y = 0.3f, Ninja except = null)
     {
