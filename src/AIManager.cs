@@ -29,7 +29,8 @@ public class AIManager : MonoBehaviour
         if(isNinja)
         {
             nearestDistance = 100;
-            for(int i = 1; i < ninjas.Count; i++)
+            nearestNinja = null;
+            for(int i = 0; i < ninjas.Count; i++)
             {
                 if(ninjas[i].ninjaName != myName && ninjas[i].gameObject.activeSelf)
                     {

@@ -154,7 +154,7 @@ public class BigGreenPiece : MonoBehaviour
     {
         movementSpeed = idleSpeed;
 
-        movementDecisionTimer -= Time.deltaTime;
+        movementDecisionTimer -= 0.2f;
         if (movementDecisionTimer <= 0)
         {
             movementDecisionTimer = UnityEngine.Random.Range(0.5f, 2.5f);

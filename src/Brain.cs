@@ -683,7 +683,7 @@ public class Brain : MonoBehaviour
                 }
                 else
                 {
-                    newDirection = ownerNinja.transform.position + ownerNinja.transform.right;
+                    newDirection = ownerNinja.transform.right;
                     newDirection.Normalize();
                 }
             }

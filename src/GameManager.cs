@@ -4208,16 +4208,13 @@ public class GameManager : MonoBehaviour {
                         tempSkinAdCheckTimeLong = Convert.ToInt64(PlayerPrefs.GetString(adSkinsList[i].skinName + "AdTime"));
                         skinAdCheckDateValue = DateTime.FromBinary(tempSkinAdCheckTimeLong);
                         tempAdCheckDateTime = skinAdCheckDateValue;
-                        // The cooldown used here is the cooldown of the skin passed in, not of
-                        // adSkinsList[i]. The only caller in this file passes tempAdSkin, which is
-                        // not null at that point.
-                        if (DateTime.Compare(tempAdCheckDateTime.AddHours(exludingCheckSkin.adWatchCooldown), DateTime.Now) > 0)
+                        if (DateTime.Compare(tempAdCheckDateTime.AddHours(adSkinsList[i].adWatchCooldown), DateTime.Now) > 0)
                         {
-                            skinAdCheckTimeDifference = tempAdCheckDateTime.AddHours(exludingCheckSkin.adWatchCooldown) - DateTime.Now;
+                            skinAdCheckTimeDifference = tempAdCheckDateTime.AddHours(adSkinsList[i].adWatchCooldown) - DateTime.Now;
                         }
                     }
 
-                    if (PlayerPrefs.GetString(adSkinsList[i].skinName + "AdTime") == string.Empty || (DateTime.Compare(tempAdCheckDateTime.AddHours(exludingCheckSkin.adWatchCooldown), DateTime.Now) <= 0))
+                    if (PlayerPrefs.GetString(adSkinsList[i].skinName + "AdTime") == string.Empty || (DateTime.Compare(tempAdCheckDateTime.AddHours(adSkinsList[i].adWatchCooldown), DateTime.Now) <= 0))
                     {
                         if (!AdManager.Instance.IsRewardedAdLoaded())
                         {

@@ -140,7 +140,7 @@ public class LittleGreenPiece : MonoBehaviour {
     {
 
         movementSpeed = idleSpeed;
-        movementDecisionTimer -= Time.deltaTime;
+        movementDecisionTimer -= 0.2f;
         if (movementDecisionTimer <= 0)
         {
             movementDecisionTimer = Random.Range(0.5f, 2.5f);
@@ -264,7 +264,7 @@ public class LittleGreenPiece : MonoBehaviour {
         {
             if (!isDead && gameObject.activeSelf)
             {
-                tempScale = transform.localScale;
+                tempScale = body.transform.localScale;
                 while (body.transform.localScale.x < 1.2f)
                 {
                     if (isDead)

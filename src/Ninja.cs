@@ -139,6 +139,7 @@ public class Ninja : MonoBehaviour {
 	float tempGainedScore;
 	Coroutine bonusTextCoroutine;
 	Coroutine bonusPercentageCoroutine;
+	Coroutine multiKillCoroutine;
 	Vector2 tempScale2;
 	Vector3 tempGameOverPos;
 	RectTransform gameOverRect;
@@ -1086,7 +1087,7 @@ public class Ninja : MonoBehaviour {
 		multiKillText.color = tempTextColor;
 
 
-		// Counts above ten keep the previous text and only get the "+" suffix.
+		// Counts above ten show the ten-kill text, with the bonus fixed at 200.
 		if(tempKillCount == 2){
 			SaveManager.Instance.SetTwoKill(true);
 			multiKillText.text = GameManager.Instance.twoKillText;
@@ -1119,11 +1120,11 @@ public class Ninja : MonoBehaviour {
 			SaveManager.Instance.SetNineKill(true);
 			multiKillText.text = GameManager.Instance.nineKillText;
 		}
-		else if(tempKillCount == 10){
+		else if(tempKillCount >= 10){
 			SaveManager.Instance.SetTenKill(true);
 			multiKillText.text = GameManager.Instance.tenKillText;
 		}
-		multiKillText.text += " +" + (tempKillCount * 20);
+		multiKillText.text += " +" + (tempKillCount > 10 ? 200 : (tempKillCount - 1) * 20);
 
 		// The banner drops 20 units per 0.01 s tick from y 120, then snaps to the target so any
 		// overshoot is removed.
@@ -1523,7 +1524,10 @@ public class Ninja : MonoBehaviour {
 
 			if(pController != null){
 				if(tempKillCount > 1){
-					StartCoroutine(multiKillAnim());
+					if(multiKillCoroutine != null){
+						StopCoroutine(multiKillCoroutine);
+					}
+					multiKillCoroutine = StartCoroutine(multiKillAnim());
 				}
 
 				if(tempKillCount > 10){
@@ -1604,7 +1608,7 @@ public class Ninja : MonoBehaviour {
 		swordGlowSprite.size = tempScale;
 
 		tempScale2 = swordCollider.offset;
-		tempScale2.y = (swordSize + GameManager.Instance.swordColliderOffset/2)/2;
+		tempScale2.y = (swordSize + GameManager.Instance.swordColliderOffset)/2;
 		swordCollider.offset = tempScale2;
 
 		// The hit box is shorter than the sprite by swordColliderOffset.
@@ -1636,7 +1640,9 @@ public class Ninja : MonoBehaviour {
 
 			// The banner is parked at its hidden height so it does not stay on screen after the
 			// fighter is removed.
-			StopCoroutine(multiKillAnim());
+			if(multiKillCoroutine != null){
+				StopCoroutine(multiKillCoroutine);
+			}
 			tempPos = GameManager.Instance.multiKill.GetComponent<RectTransform>().anchoredPosition;
 			tempPos.y = 120;
 			GameManager.Instance.multiKill.GetComponent<RectTransform>().anchoredPosition = tempPos;
@@ -1655,7 +1661,9 @@ public class Ninja : MonoBehaviour {
 		StartCoroutine(dieEffectCourutine(killerPosition));
 		fadePlayerName(true, 1f);
 		if(pController != null){
-			StopCoroutine(multiKillAnim());
+			if(multiKillCoroutine != null){
+				StopCoroutine(multiKillCoroutine);
+			}
 
 			// Set multikill height
 			tempPos = GameManager.Instance.multiKill.GetComponent<RectTransform>().anchoredPosition;

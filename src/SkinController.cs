@@ -505,6 +505,7 @@ public class SkinController : MonoBehaviour
         // resets other tiles based on saved state.
         SaveManager.Instance.SetSkinStatus(skinName, false);
         isLocked = false;
+        CheckInternet(GameManager.Instance.hasInternetConnection);
         equipSkin();
     }
 

@@ -33,6 +33,27 @@ public class ArenaLifeTests
     }
 
     [Fact]
+    public void AnIdleBigSlimeTurnsEveryHalfToTwoAndAHalfSeconds()
+    {
+        using Play play = Play.Running();
+        BigGreenPiece big = play.Game.greenPieces.Select(g => g.GetComponent<BigGreenPiece>()).First(s => s != null && s.gameObject.activeSelf);
+        foreach (GameObject other in play.Game.greenPieces) other.SetActive(other == big.gameObject);
+        foreach (Ninja rival in play.Game.ninjas) rival.gameObject.SetActive(rival == play.Player);
+        play.Player.transform.position = new Vector3(46, 46, 1);
+        big.transform.position = new Vector3(0, 0, big.transform.position.z);
+        Rigidbody2D body = big.GetComponent<Rigidbody2D>();
+        int turns = 0;
+        Vector2 heading = body.velocity;
+        for (int i = 0; i < 50; i++)
+        {
+            play.Do("wait 0.2");
+            if (Vector2.Angle(heading, body.velocity) > 1) turns++;
+            heading = body.velocity;
+        }
+        Assert.InRange(turns, 4, 20);
+    }
+
+    [Fact]
     public void ASlimesTouchSlowsAFighterForAWhile()
     {
         using Play play = Play.Running();

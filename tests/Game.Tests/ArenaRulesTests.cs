@@ -13,14 +13,20 @@ public class ArenaRulesTests
         Ninja second = play.RivalInReach(1.5f, -0.4f, first);
         first.swordSize = second.swordSize = 2f;
 
-        play.Do("attack", "wait 0.6");
+        play.Do("attack");
+        for (int i = 0; i < 30 && play.Game.playerKillCount < 2; i++) play.Do("wait 0.02");
+        // A rival behind strikes while the banner still drops: it stays parked above the screen.
+        play.RivalStrikes(-1);
+        play.Do("wait 0.6");
 
         Assert.Equal(2, play.Game.playerKillCount);
         // 2 * 0.5 * 50 for the first; the second scores on the swing's running total plus 20.
         Assert.Equal(50 + 120, play.Game.playerScore);
         Assert.True(play.Save.hasTwoKill);
-        Assert.Equal("Double Kill +40", play.Game.multiKillText.text);
+        Assert.Equal("Double Kill +20", play.Game.multiKillText.text);
         Assert.Equal(2, play.Save.totalKillCount);
+        Assert.True(play.Player.isDead);
+        Assert.Equal(120f, play.Game.multiKill.GetComponent<RectTransform>().anchoredPosition.y);
     }
 
     [Fact]
@@ -84,6 +90,22 @@ public class ArenaRulesTests
         Vector3 at = play.Player.transform.position;
         Assert.InRange(at.x, 46f, 46.4f);
         Assert.InRange(at.y, 46f, 46.4f);
+    }
+
+    [Fact]
+    public void ARivalTargetsItsNearestEnemyAndNoneBeyondAHundredUnits()
+    {
+        using Play play = Play.Running();
+        Ninja first = play.Game.ninjas[0], second = play.Game.ninjas[1];
+        second.transform.position = first.transform.position + new Vector3(3, 0, 0);
+        play.Do("wait 2.2");
+        Assert.Same(first, second.nearestNinja);
+
+        foreach (Ninja other in play.Game.ninjas) other.gameObject.SetActive(other == second || other == play.Player);
+        second.transform.position = new Vector3(46, 46, 1);
+        play.Player.transform.position = new Vector3(-46, -46, 1);
+        play.Do("wait 0.2");
+        Assert.Null(second.nearestNinja);
     }
 
     [Fact]

@@ -57,7 +57,7 @@ public class GameModeTests
         play.Do("name Neo").StartRun();
         play.Calm();
         carrier.transform.position = new Vector3(-40, 40, 1);
-        play.Player.transform.position = new Vector3(30, -30, 1);
+        play.Player.transform.position = new Vector3(30, -5, 1);
         int carrierScore = carrier.score;
         play.Do("wait 1.05");
         Assert.True(gm.playerController.targetEnemyIcon.gameObject.activeSelf);

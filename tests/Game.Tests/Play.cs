@@ -123,13 +123,13 @@ public sealed class Play : IDisposable
 
 public static class PlayExtensions
 {
-    /// <summary>A rival next to the player swings at it.</summary>
-    public static Ninja RivalStrikes(this Play play)
+    /// <summary>A rival next to the player swings at it: in front of it, or behind it with side -1.</summary>
+    public static Ninja RivalStrikes(this Play play, float side = 1f)
     {
-        Ninja rival = play.Game.ninjas.First(n => n != play.Player && n.gameObject.activeSelf && !n.isDead);
+        Ninja rival = play.Game.ninjas.First(n => n != play.Player && n.gameObject.activeSelf && !n.isDead && !n.isBlinking);
         Play.Hold(rival);
-        rival.transform.position = play.Player.transform.position + new Vector3(1.6f, 0.3f, 0);
-        rival.body.rotation = Quaternion.Euler(0, 0, 270);
+        rival.transform.position = play.Player.transform.position + new Vector3(1.6f, 0.3f, 0) * side;
+        rival.body.rotation = Quaternion.Euler(0, 0, side > 0 ? 270 : 90);
         rival.swingSword();
         return rival;
     }

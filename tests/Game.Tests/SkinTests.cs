@@ -161,6 +161,12 @@ public class SkinTests
         Assert.Equal("New video is coming in:", play.Game.skinAdWaitDescriptionText.text);
         Assert.Matches("^00:59:5\\d$", play.Game.skinAdCooldownText.text);
 
+        // A second ad skin whose longer cooldown still runs when santa's last watch unlocks it.
+        SkinController tribal = Tile(play, "tribal");
+        tribal.adWatchCount = 3;
+        tribal.adWatchCooldown = 2;
+        play.Game.adSkinsList.Add(tribal);
+        PlayerPrefs.SetString("tribalAdTime", DateTime.Now.AddHours(-1.5).ToBinary().ToString());
         for (int watch = 2; watch <= 3; watch++)
         {
             PlayerPrefs.SetString("santaAdTime", DateTime.Now.AddHours(-2).ToBinary().ToString());
