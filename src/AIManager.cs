@@ -16,7 +16,7 @@ public class AIManager : MonoBehaviour
         if(Instance == null)
             Instance = this;
         else
-            Destroy(this as Object);
+            Destroy(this);
     }
 
     /// <summary>

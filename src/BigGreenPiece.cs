@@ -167,7 +167,7 @@ public class BigGreenPiece : MonoBehaviour
     {
         // Speed rises to attackSpeed only within 3 units. Farther away the current speed is kept.
         // The direction is normalized, so velocity magnitude equals the speed.
-        if (!nearestNinja.GetComponent<Ninja>().isDead)
+        if (!nearestNinja.isDead)
         {
             if (Vector3.Distance(transform.position, nearestNinja.transform.position) < 3)
                 movementSpeed = attackSpeed;

@@ -664,7 +664,7 @@ public class Brain : MonoBehaviour
     {
         if (collision.gameObject.CompareTag("Ninja"))
         {
-            if (collision.gameObject.GetComponent<Ninja>() == false)
+            if (!collision.gameObject.GetComponent<Ninja>())
             {
                 if (GameManager.Instance.gameMode != GameManager.GameMode.TEAM || ownerNinja.teamId != collision.transform.parent.GetComponent<Ninja>().teamId)
                 {

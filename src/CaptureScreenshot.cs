@@ -48,7 +48,7 @@ public class CaptureScreenshot : MonoBehaviour
 
 		// Scale from the canvas reference width to the real screen. For example, 1080 px on a 720
 		// reference gives 1.5, so a padding of 20 becomes 30.
-		float scale = ((float)Screen.width / cs.referenceResolution.x);
+		float scale = Screen.width / cs.referenceResolution.x;
 
 		iconPaddingX =(int)(iconPaddingX* scale);
 		iconPaddingY =(int)(iconPaddingY* scale);

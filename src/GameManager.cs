@@ -600,14 +600,10 @@ public class GameManager : MonoBehaviour {
 
 	private UnityStandardAssets._2D.Follow2DCamera follow2DCamera;
 
-    private DateTime skinAdDateValue;
-    private DateTime skinAdCheckDateValue;
     private DateTime tempAdDateTime;
     private DateTime tempAdCheckDateTime;
     private TimeSpan skinAdTimeDifference;
     private TimeSpan skinAdCheckTimeDifference;
-    private long tempSkinAdTimeLong;
-    private long tempSkinAdCheckTimeLong;
 
     private SkinController tempAdSkin;
     private SkinController tempSkin;
@@ -666,7 +662,7 @@ public class GameManager : MonoBehaviour {
 			GameManager.Instance = this;
 		} else
         {
-			UnityEngine.Object.Destroy(this);
+			Destroy(this);
 		}
 
         //Initialize GameAnalytics
@@ -1301,18 +1297,16 @@ public class GameManager : MonoBehaviour {
             ninjas[i].ninjaId = i + 1;
             tempCursorPosition = Vector3.zero;
             float totalTextSize = 0f;
-            char auxChar;
             // The cursor is placed left of the name's centre: half the name's glyph advances times
             // 0.019, plus a 0.4 margin. Example: 4 glyphs with advance 20 give x = -(80 × 0.019) -
             // 0.4 = -1.92.
-            string firstPart = ninjas[i].ninjaName.Substring(0, (ninjas[i].ninjaName.Length / 2));
+            string firstPart = ninjas[i].ninjaName.Substring(0, ninjas[i].ninjaName.Length / 2);
             for (int j = 0; j < firstPart.Length; j++)
             {
-                auxChar = firstPart[j];
                 CharacterInfo ci;
-                if (ninjas[i].playerName.font.GetCharacterInfo(auxChar, out ci, ninjas[i].playerName.fontSize, ninjas[i].playerName.fontStyle))
+                if (ninjas[i].playerName.font.GetCharacterInfo(firstPart[j], out ci, ninjas[i].playerName.fontSize, ninjas[i].playerName.fontStyle))
                 {
-                    totalTextSize += (((float)ci.advance) * 0.019f);
+                    totalTextSize += ci.advance * 0.019f;
                 }
             }
 
@@ -1781,7 +1775,7 @@ public class GameManager : MonoBehaviour {
 
             // Drags need more travel on the skins scroll view (50) than during play (15). This
             // puts back the value used in play.
-            eventSystem.pixelDragThreshold = (15);
+            eventSystem.pixelDragThreshold = 15;
         }
 
         mainScene.SetActive(false);
@@ -2606,7 +2600,7 @@ public class GameManager : MonoBehaviour {
         screenShotPopUp2.SetActive(true);
         // The preview is stretched vertically by the screen's height-to-width ratio. Example:
         // 1080×1920 gives a y scale of about 1.78.
-        tempScale.y = ((float)Screen.height / (float)Screen.width);
+        tempScale.y = (float)Screen.height / Screen.width;
         screenshotImage.transform.localScale = tempScale;
     }
 
@@ -3990,15 +3984,15 @@ public class GameManager : MonoBehaviour {
 
         // While neither team has scored, both percentages are 0. Example: totals 30 and 70 give
         // 30% and 70%.
-        team1Percentage = teamModeTotalScore == 0 ? 0 : Mathf.RoundToInt(((float)team1TotalScore / (float)teamModeTotalScore) * 100f);
-        team2Percentage = teamModeTotalScore == 0 ? 0 : Mathf.RoundToInt(((float)team2TotalScore / (float)teamModeTotalScore) * 100f);
+        team1Percentage = teamModeTotalScore == 0 ? 0 : Mathf.RoundToInt((float)team1TotalScore / teamModeTotalScore * 100f);
+        team2Percentage = teamModeTotalScore == 0 ? 0 : Mathf.RoundToInt((float)team2TotalScore / teamModeTotalScore * 100f);
     }
 
     private void SetTeamModeBars()
     {
         CalculateTeamStatistics();
 
-        team2Bar.fillAmount = ((float)team2Percentage / 100f);
+        team2Bar.fillAmount = team2Percentage / 100f;
 
         team1Score.text = team1TotalScore.ToString();
         team2Score.text = team2TotalScore.ToString();
@@ -4011,7 +4005,7 @@ public class GameManager : MonoBehaviour {
     {
         CalculateTeamStatistics();
 
-        team2Bar2.fillAmount = ((float)team2Percentage / 100f);
+        team2Bar2.fillAmount = team2Percentage / 100f;
 
         team1Score2.text = team1TotalScore.ToString();
         team2Score2.text = team2TotalScore.ToString();
@@ -4055,9 +4049,7 @@ public class GameManager : MonoBehaviour {
             // yet, so there is no cooldown.
             if (PlayerPrefs.GetString(skinName + "AdTime") != string.Empty)
             {
-                tempSkinAdTimeLong = Convert.ToInt64(PlayerPrefs.GetString(skinName + "AdTime"));
-                skinAdDateValue = DateTime.FromBinary(tempSkinAdTimeLong);
-                tempAdDateTime = skinAdDateValue;
+                tempAdDateTime = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(skinName + "AdTime")));
                 tempAdAddedTime = selectedSkin.adWatchCooldown;
                 if (DateTime.Compare(tempAdDateTime.AddHours(selectedSkin.adWatchCooldown), DateTime.Now) > 0)
                 {
@@ -4104,9 +4096,7 @@ public class GameManager : MonoBehaviour {
 
             if (PlayerPrefs.GetString(skinName + "AdTime") != string.Empty)
             {
-                tempSkinAdTimeLong = Convert.ToInt64(PlayerPrefs.GetString(skinName + "AdTime"));
-                skinAdDateValue = DateTime.FromBinary(tempSkinAdTimeLong);
-                tempAdDateTime = skinAdDateValue;
+                tempAdDateTime = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(skinName + "AdTime")));
                 tempAdAddedTime = selectedSkin.adWatchCooldown;
                 if (DateTime.Compare(tempAdDateTime.AddHours(selectedSkin.adWatchCooldown), DateTime.Now) > 0)
                 {
@@ -4205,9 +4195,7 @@ public class GameManager : MonoBehaviour {
                 {
                     if (PlayerPrefs.GetString(adSkinsList[i].skinName + "AdTime") != string.Empty)
                     {
-                        tempSkinAdCheckTimeLong = Convert.ToInt64(PlayerPrefs.GetString(adSkinsList[i].skinName + "AdTime"));
-                        skinAdCheckDateValue = DateTime.FromBinary(tempSkinAdCheckTimeLong);
-                        tempAdCheckDateTime = skinAdCheckDateValue;
+                        tempAdCheckDateTime = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(adSkinsList[i].skinName + "AdTime")));
                         if (DateTime.Compare(tempAdCheckDateTime.AddHours(adSkinsList[i].adWatchCooldown), DateTime.Now) > 0)
                         {
                             skinAdCheckTimeDifference = tempAdCheckDateTime.AddHours(adSkinsList[i].adWatchCooldown) - DateTime.Now;

@@ -152,7 +152,7 @@ public class LittleGreenPiece : MonoBehaviour {
     private void AttackAI()
     {
 
-        if (!nearestNinja.GetComponent<Ninja>().isDead)
+        if (!nearestNinja.isDead)
         {
             if (Vector3.Distance(transform.position, nearestNinja.transform.position) < 3)
             {
