@@ -1422,9 +1422,9 @@ public class GameManager : MonoBehaviour {
         {
             case GameMode.HOLD_THE_FLAG:
                 gameMode = GameMode.HOLD_THE_FLAG;
-                // The saved mode ints 0, 1 and 2 must match the enum order CLASSIC, HOLD_THE_FLAG,
-                // TEAM, because Start casts the saved int back to GameMode.
-                SaveManager.Instance.SetGameMode(1);
+                // The mode is saved as its enum value, because Start casts the saved int back to
+                // GameMode.
+                SaveManager.Instance.SetGameMode((int)GameMode.HOLD_THE_FLAG);
                 gameModeText.text = "capture the flag";
                 gameModeText2.text = "capture the flag";
                 ChangeSpritesForGameMode(playButtonCaptureTheFlagSprite, playButtonPressedCaptureTheFlagSprite,
@@ -1432,7 +1432,7 @@ public class GameManager : MonoBehaviour {
                 break;
             case GameMode.TEAM:
                 gameMode = GameMode.TEAM;
-                SaveManager.Instance.SetGameMode(2);
+                SaveManager.Instance.SetGameMode((int)GameMode.TEAM);
                 gameModeText.text = "team mode";
                 gameModeText2.text = "team mode";
                 ChangeSpritesForGameMode(playButtonTeamModeSprite, playButtonPressedTeamModeSprite, 
@@ -1440,7 +1440,7 @@ public class GameManager : MonoBehaviour {
                 break;
             case GameMode.CLASSIC:
                 gameMode = GameMode.CLASSIC;
-                SaveManager.Instance.SetGameMode(0);
+                SaveManager.Instance.SetGameMode((int)GameMode.CLASSIC);
                 gameModeText.text = "classic mode";
                 gameModeText2.text = "classic mode";
                 ChangeSpritesForGameMode(playButtonClassicModeSprite, playButtonPressedClassicModeSprite, 
@@ -1448,7 +1448,7 @@ public class GameManager : MonoBehaviour {
                 break;
             default:
                 gameMode = GameMode.CLASSIC;
-                SaveManager.Instance.SetGameMode(0);
+                SaveManager.Instance.SetGameMode((int)GameMode.CLASSIC);
                 gameModeText.text = "classic mode";
                 gameModeText2.text = "classic mode";
                 ChangeSpritesForGameMode(playButtonClassicModeSprite, playButtonPressedClassicModeSprite,
