@@ -850,10 +850,10 @@ public class Ninja : MonoBehaviour {
 		}
 	}
 
-    public void SetName(string jellyname) {
-		name = jellyname;
-        ninjaName = jellyname;
-        playerName.text = jellyname;
+    public void SetName(string newName) {
+		name = newName;
+        ninjaName = newName;
+        playerName.text = newName;
     }
 
 	void SetRandomName() {
